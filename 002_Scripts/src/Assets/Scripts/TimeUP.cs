@@ -1,0 +1,42 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class TimeUP : MonoBehaviour
+{
+	private float life;
+
+	private float BirthTime;
+
+	public TimeUP()
+	{
+		life = 2f;
+	}
+
+	public virtual void Start()
+	{
+		BirthTime = Time.time;
+		int alpha = 0;
+		Color color = renderer.material.color;
+		color.a = alpha;
+		renderer.material.color = color;
+	}
+
+	public virtual void Update()
+	{
+		if (!(Time.time - BirthTime <= life))
+		{
+			UnityEngine.Object.Destroy(gameObject);
+		}
+		Vector3 position = transform.position;
+		position.z = transform.position.z - 0.05f;
+		transform.position = position;
+		Color color = renderer.material.color;
+		color.a = renderer.material.color.a + 0.05f;
+		renderer.material.color = color;
+	}
+
+	public virtual void Main()
+	{
+	}
+}
