@@ -34,7 +34,6 @@ public class GameTests
 	{
 		PlayerPrefs.SetInt("Level", level);
 		PlayerPrefs.SetInt("LevelEndScore", levelEndScore);
-		PlayerPrefs.SetInt("HighScore", levelEndScore);
 		Game.Start(null);
 	}
 
@@ -95,6 +94,7 @@ public class GameTests
 		Throw(0.62f);
 		var screen = Run("wait 4");
 		Assert.Contains("sound hit\nanimation Bottle2 LeftAnimate", log.ToString());
+		Assert.Equal(1, Count(log.ToString(), "sound hit"));
 		Assert.Matches(@"Bottle2: bottle\d", screen);
 		Assert.Contains("Score: Score : 0\n", screen);
 	}
@@ -203,6 +203,7 @@ public class GameTests
 	[Fact]
 	public void BackOnTheTitleAndRestartOnLevelsKeepWhatTheyShould()
 	{
+		PlayerPrefs.SetInt("HighScore", 20);
 		Stage(1, 20);
 		Run("click restart");
 		Assert.Equal((-1, 20), (PlayerPrefs.GetInt("Level", -1), PlayerPrefs.GetInt("HighScore", -1)));
