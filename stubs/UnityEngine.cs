@@ -26,8 +26,8 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
-			scene.Clear(); doomed.Clear(); routines.Clear(); touching.Clear();
-			pending = null; quit = false; time = realtime = 0; Time.timeScale = 1;
+			Clear();
+			quit = false; time = realtime = 0; Time.timeScale = 1;
 			AdmobActivity.current = new AdmobActivity();
 		}
 
@@ -62,10 +62,15 @@ namespace UnityEngine
 		static void Load()
 		{
 			var name = scenes.Keys.First(k => scenes.Comparer.Equals(k, pending));
-			scene.Clear(); doomed.Clear(); routines.Clear(); touching.Clear(); pending = null;
+			Clear();
 			Application.loadedLevelName = name;
 			Log("scene " + name);
 			scenes[name]();
+		}
+
+		static void Clear()
+		{
+			scene.Clear(); doomed.Clear(); routines.Clear(); touching.Clear(); pending = null;
 		}
 
 		internal static List<T> Components<T>() where T : Component => scene.ToList().SelectMany(g => g.components.OfType<T>()).ToList();
@@ -445,12 +450,10 @@ namespace UnityEngine
 
 		public static bool Click(string style)
 		{
-			foreach (var (name, rect) in buttons.Where(b => b.style == style))
-			{
-				click = new Vector2(rect.x + rect.width / 2, rect.y + rect.height / 2);
-				return true;
-			}
-			return false;
+			var (name, rect) = buttons.FirstOrDefault(b => b.style == style);
+			if (name == null) return false;
+			click = new Vector2(rect.x + rect.width / 2, rect.y + rect.height / 2);
+			return true;
 		}
 	}
 }
