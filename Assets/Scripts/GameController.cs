@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class GameController : MonoBehaviour
@@ -109,16 +108,14 @@ public class GameController : MonoBehaviour
 		Camera.mainCamera.SendMessage("DisableAds");
 		Camera.mainCamera.SendMessage("DisableBannerAds");
 		IncrementScore = 1;
-		BootlePattern = (int[])new UnityScript.Lang.Array(maxBottle).ToBuiltin(typeof(int));
-		BootleHits = (bool[])new UnityScript.Lang.Array(maxBottle).ToBuiltin(typeof(bool));
-		int num = 0;
-		while (num < maxBottle)
+		BootlePattern = new int[maxBottle];
+		BootleHits = new bool[maxBottle];
+		for (int i = 0; i < maxBottle; i++)
 		{
-			BootlePattern[num] = UnityEngine.Random.Range(0, Bottels.Length);
-			BootleHits[num] = false;
-			BottlePlane[num].renderer.material.mainTexture = Bottels[BootlePattern[num]];
-			((BottleColider)BottlePlane[num].GetComponent(typeof(BottleColider))).isBroken = false;
-			num++;
+			BootlePattern[i] = UnityEngine.Random.Range(0, Bottels.Length);
+			BootleHits[i] = false;
+			BottlePlane[i].renderer.material.mainTexture = Bottels[BootlePattern[i]];
+			((BottleColider)BottlePlane[i].GetComponent(typeof(BottleColider))).isBroken = false;
 		}
 		UnityEngine.Object.Instantiate(Player, SpwanPoint.position, Quaternion.identity);
 		PlayerPrefs.SetInt("IncrementScore", 1);
@@ -163,7 +160,7 @@ public class GameController : MonoBehaviour
 			PlayerPrefs.SetInt("isBonus", 0);
 		}
 		buttonHeight = Screen.height / 12;
-		buttonWidth = (int)((float)buttonHeight * 3.54f);
+		buttonWidth = (int)(buttonHeight * 3.54f);
 		levelTxt.text = "Level : " + PlayerPrefs.GetInt("Level", 1);
 	}
 
@@ -245,15 +242,15 @@ public class GameController : MonoBehaviour
 
 	public virtual void CreateShield()
 	{
-		int num = UnityEngine.Random.Range(0, maxBottle);
-		Vector3 position = BottlePlane[num].transform.position;
+		int bottle = UnityEngine.Random.Range(0, maxBottle);
+		Vector3 position = BottlePlane[bottle].transform.position;
 		UnityEngine.Object.Instantiate(shield, position, Quaternion.Euler(0f, 180f, 180f));
 	}
 
 	public virtual void CreateBomb()
 	{
-		int num = UnityEngine.Random.Range(0, maxBottle);
-		Vector3 position = BottlePlane[num].transform.position;
+		int bottle = UnityEngine.Random.Range(0, maxBottle);
+		Vector3 position = BottlePlane[bottle].transform.position;
 		position.y--;
 		position.z -= 0.5f;
 		UnityEngine.Object.Instantiate(bombObj, position, Quaternion.Euler(90f, 180f, 0f));
@@ -313,7 +310,7 @@ public class GameController : MonoBehaviour
 			HitCount = 0;
 			StartCoroutine(AllNewBottle());
 		}
-		if (HitCount == 5 && !isBonus)
+		if (HitCount == maxBottle && !isBonus)
 		{
 			GameObject shieldObject = GameObject.Find("Shield(Clone)");
 			if (shieldObject != null)
@@ -321,13 +318,13 @@ public class GameController : MonoBehaviour
 				UnityEngine.Object.Destroy(shieldObject);
 			}
 		}
-		if (isShield && !(Time.time - lastShieldTime <= shieldInterval) && !istimeup)
+		if (isShield && Time.time - lastShieldTime > shieldInterval && !istimeup)
 		{
 			shieldInterval = UnityEngine.Random.Range(15, 30);
 			CreateShield();
 			lastShieldTime = Time.time;
 		}
-		if (isBomb && !(Time.time - lastBombTime <= BombInterval) && !istimeup)
+		if (isBomb && Time.time - lastBombTime > BombInterval && !istimeup)
 		{
 			BombInterval = UnityEngine.Random.Range(15, 30);
 			CreateBomb();
@@ -357,12 +354,10 @@ public class GameController : MonoBehaviour
 		if (touched)
 		{
 			touched = false;
-			Vector3 startPoint = Vector3.zero;
-			Vector3 endPoint = Vector3.zero;
 			touchStart.z = Camera.main.nearClipPlane - 0.1f;
 			touchEnd.z = Camera.main.nearClipPlane - 0.08f;
-			startPoint = Camera.main.ScreenToWorldPoint(touchStart);
-			endPoint = Camera.main.ScreenToWorldPoint(touchEnd);
+			Vector3 startPoint = Camera.main.ScreenToWorldPoint(touchStart);
+			Vector3 endPoint = Camera.main.ScreenToWorldPoint(touchEnd);
 			Vector3 direction = endPoint - startPoint;
 			direction.y = 0f;
 			direction.z = 0.2f;
@@ -373,7 +368,7 @@ public class GameController : MonoBehaviour
 		if (!gameStart)
 		{
 			gameStart = true;
-			endTime = Time.realtimeSinceStartup + (float)timelimit;
+			endTime = Time.realtimeSinceStartup + timelimit;
 		}
 	}
 
