@@ -57,7 +57,7 @@ public class Levels : MonoBehaviour
 		else target = level * (160 + level*incFactor);
 		print (target);
 		
-		if (score > target || level % 4 == 0)										//next level
+		if (score > target || level % bonusLevelInterval == 0)										//next level
 		{																			//level cleared
 			clear = true;
 			

@@ -20,15 +20,15 @@ public class Popup : MonoBehaviour
 
 	public virtual void Update()
 	{
-		if (!(Time.time - BirthTime <= life))
+		if (Time.time - BirthTime > life)
 		{
 			UnityEngine.Object.Destroy(gameObject);
 		}
 		Vector3 position = transform.position;
-		position.y = transform.position.y + 0.02f;
+		position.y += 0.02f;
 		transform.position = position;
 		Color color = renderer.material.color;
-		color.a = renderer.material.color.a - 0.02f;
+		color.a -= 0.02f;
 		renderer.material.color = color;
 	}
 

@@ -18,7 +18,7 @@ public class Shield : MonoBehaviour
 
 	public virtual void Update()
 	{
-		if (!(Time.time - BirthTime <= life))
+		if (Time.time - BirthTime > life)
 		{
 			UnityEngine.Object.Destroy(gameObject);
 		}
@@ -27,7 +27,7 @@ public class Shield : MonoBehaviour
 	public virtual void OnTriggerEnter(Collider other)
 	{
 		Vector3 velocity = other.rigidbody.velocity;
-		velocity.z = other.rigidbody.velocity.z * -1f;
+		velocity.z *= -1f;
 		other.rigidbody.velocity = velocity;
 		audio.PlayOneShot(reflectSound);
 	}

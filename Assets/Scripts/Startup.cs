@@ -48,7 +48,7 @@ public class Startup : MonoBehaviour
 		Camera.mainCamera.SendMessage("EnableBannerAds");
 		thighScore = PlayerPrefs.GetInt("HighScore", 0);
 		buttonHeight = Screen.height / 12;
-		buttonWidth = (int)((float)buttonHeight * 3.54f);
+		buttonWidth = (int)(buttonHeight * 3.54f);
 		level = PlayerPrefs.GetInt("Level", 1);
 		levelEndScore = PlayerPrefs.GetInt("LevelEndScore", 0);
 		target = PlayerPrefs.GetInt("Target", 0);
@@ -70,8 +70,8 @@ public class Startup : MonoBehaviour
 
 	public virtual void OnGUI()
 	{
-		GUI.DrawTexture(new Rect(0f, 0f, Screen.width, Screen.height), (Texture)background);
-		GUI.BeginGroup(new Rect(Screen.width / 2 - buttonWidth / 2, (float)Screen.height / 5.5f, buttonWidth, (float)Screen.height - (float)Screen.height / 5.5f));
+		GUI.DrawTexture(new Rect(0f, 0f, Screen.width, Screen.height), background);
+		GUI.BeginGroup(new Rect(Screen.width / 2 - buttonWidth / 2, Screen.height / 5.5f, buttonWidth, Screen.height - Screen.height / 5.5f));
 		GUI.Label(new Rect(0f, 0f, buttonWidth, 40f), "Stage 1", textStyle);
 		GUI.Label(new Rect(0f, 40f, buttonWidth, 40f), "Target : 50", textStyle);
 		if (levelEndScore > 0)
@@ -95,7 +95,7 @@ public class Startup : MonoBehaviour
 				PlayerPrefs.SetInt("Score", levelEndScore);
 				Application.LoadLevel("Main");
 			}
-			if (GUI.Button(new Rect(0f, 95 + (buttonHeight + 0), buttonWidth, buttonHeight), string.Empty, startgameStyle))
+			if (GUI.Button(new Rect(0f, buttonHeight + 95, buttonWidth, buttonHeight), string.Empty, startgameStyle))
 			{
 				PlayerPrefs.SetInt("Score", 0);
 				PlayerPrefs.SetInt("Level", 1);
@@ -108,7 +108,7 @@ public class Startup : MonoBehaviour
 				Application.LoadLevel("Main");
 			}
 		}
-		else if (GUI.Button(new Rect(0f, 95 + (buttonHeight + 0), buttonWidth, buttonHeight), string.Empty, startgame1Style))
+		else if (GUI.Button(new Rect(0f, buttonHeight + 95, buttonWidth, buttonHeight), string.Empty, startgame1Style))
 		{
 			PlayerPrefs.SetInt("Score", 0);
 			PlayerPrefs.SetInt("Level", 1);
@@ -120,11 +120,11 @@ public class Startup : MonoBehaviour
 			PlayerPrefs.GetInt("isBonus", 0);
 			Application.LoadLevel("Main");
 		}
-		if (GUI.Button(new Rect(0f, 110 + (2 * buttonHeight + 0), buttonWidth, buttonHeight), string.Empty, moreStyle))
+		if (GUI.Button(new Rect(0f, 2 * buttonHeight + 110, buttonWidth, buttonHeight), string.Empty, moreStyle))
 		{
 			Application.LoadLevel("MoreApp");
 		}
-		if (GUI.Button(new Rect(0f, 125 + (3 * buttonHeight + 0), buttonWidth, buttonHeight), string.Empty, quitStyle))
+		if (GUI.Button(new Rect(0f, 3 * buttonHeight + 125, buttonWidth, buttonHeight), string.Empty, quitStyle))
 		{
 			PlayerPrefs.DeleteAll();
 			PlayerPrefs.SetInt("Level", level);

@@ -16,23 +16,22 @@ public class TimeUP : MonoBehaviour
 	public virtual void Start()
 	{
 		BirthTime = Time.time;
-		int alpha = 0;
 		Color color = renderer.material.color;
-		color.a = alpha;
+		color.a = 0f;
 		renderer.material.color = color;
 	}
 
 	public virtual void Update()
 	{
-		if (!(Time.time - BirthTime <= life))
+		if (Time.time - BirthTime > life)
 		{
 			UnityEngine.Object.Destroy(gameObject);
 		}
 		Vector3 position = transform.position;
-		position.z = transform.position.z - 0.05f;
+		position.z -= 0.05f;
 		transform.position = position;
 		Color color = renderer.material.color;
-		color.a = renderer.material.color.a + 0.05f;
+		color.a += 0.05f;
 		renderer.material.color = color;
 	}
 
