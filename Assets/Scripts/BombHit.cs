@@ -14,7 +14,7 @@ public class BombHit : MonoBehaviour
 	public GUIStyle newgameStyle;
 	public GUIStyle moreStyle;
 	
-	private int thighScore;
+	private int highScore;
 	
 	private int buttonHeight, buttonWidth;
 	private int target;
@@ -29,7 +29,7 @@ public class BombHit : MonoBehaviour
 		Camera.mainCamera.SendMessage ("EnableBannerAds");
 		lastLevelScore = PlayerPrefs.GetInt("LevelEndScore", 0);
 		score = PlayerPrefs.GetInt("Score", 0);
-		thighScore = PlayerPrefs.GetInt ("HighScore", 0);
+		highScore = PlayerPrefs.GetInt ("HighScore", 0);
 		target = PlayerPrefs.GetInt ("Target", 0);
 		
 		buttonHeight = Screen.height / 12;
@@ -55,17 +55,17 @@ public class BombHit : MonoBehaviour
 		if (GUI.Button (new Rect (0, 100, buttonWidth, buttonHeight), "", retryStyle)) 
 		{
 			PlayerPrefs.SetInt("Score", lastLevelScore);
-			int tlevel = PlayerPrefs.GetInt ("Level", 1);
+			int level = PlayerPrefs.GetInt ("Level", 1);
 			
-			if (tlevel >= shieldLevel)
+			if (level >= shieldLevel)
 				{
 					PlayerPrefs.SetInt("isShield", 1);
 				}
-				if (tlevel >= bombLevel)
+				if (level >= bombLevel)
 				{
 					PlayerPrefs.SetInt("isBomb", 1);
 				}
-				if (tlevel % bonusLevelInterval == 0)
+				if (level % bonusLevelInterval == 0)
 				{
 					PlayerPrefs.SetInt("isBonus", 1);
 				}
@@ -77,7 +77,7 @@ public class BombHit : MonoBehaviour
 		if (GUI.Button (new Rect (0, buttonHeight + 115, buttonWidth, buttonHeight), "", newgameStyle))
 		{															// REALLY RESTRATING 
 			PlayerPrefs.DeleteAll();									// Start from level 1
-			PlayerPrefs.SetInt ("HighScore", thighScore);
+			PlayerPrefs.SetInt ("HighScore", highScore);
 			Application.LoadLevel ("Startup");
 		}
 
@@ -88,12 +88,12 @@ public class BombHit : MonoBehaviour
 
 		if (GUI.Button (new Rect (0, 3*buttonHeight + 145, buttonWidth, buttonHeight), "", quitStyle))
 		{
-			int tlevel = PlayerPrefs.GetInt ("Level",1);
-			int tEndScore = PlayerPrefs.GetInt("LevelEndScore", 0);
+			int savedLevel = PlayerPrefs.GetInt ("Level",1);
+			int savedLevelEndScore = PlayerPrefs.GetInt("LevelEndScore", 0);
 			PlayerPrefs.DeleteAll();
-			PlayerPrefs.SetInt ("Level", tlevel);
-			PlayerPrefs.SetInt("LevelEndScore", tEndScore);
-			PlayerPrefs.SetInt ("HighScore", thighScore);
+			PlayerPrefs.SetInt ("Level", savedLevel);
+			PlayerPrefs.SetInt("LevelEndScore", savedLevelEndScore);
+			PlayerPrefs.SetInt ("HighScore", highScore);
 			PlayerPrefs.SetInt ("Target", target);
 			Application.Quit();
 		}

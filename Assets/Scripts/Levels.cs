@@ -24,7 +24,7 @@ public class Levels : MonoBehaviour
 	public GUIStyle quitStyle;
 	public GUIStyle moreStyle;
 	
-	private int thighScore;
+	private int highScore;
 	
 	
 	private int buttonHeight, buttonWidth;
@@ -85,7 +85,7 @@ public class Levels : MonoBehaviour
 			PlayerPrefs.SetInt("isBonus", 1);
 		}
 
-		thighScore = PlayerPrefs.GetInt("HighScore", 0);
+		highScore = PlayerPrefs.GetInt("HighScore", 0);
 		
 		buttonHeight = Screen.height / 12;
 		buttonWidth  = (int)(buttonHeight*3.54f);
@@ -121,7 +121,7 @@ public class Levels : MonoBehaviour
 				PlayerPrefs.DeleteAll();						// remove every info
 				
 				Application.LoadLevel("Startup");
-				PlayerPrefs.SetInt ("HighScore", thighScore);					
+				PlayerPrefs.SetInt ("HighScore", highScore);					
 			}
 			    if (GUI.Button (new Rect (0, 2*buttonHeight + 200, buttonWidth, buttonHeight), "", moreStyle))
 			    {
@@ -130,11 +130,11 @@ public class Levels : MonoBehaviour
 			   
 			if (GUI.Button (new Rect (0, 3*buttonHeight + 215, buttonWidth, buttonHeight), "", quitStyle))
 			{
-				var templevel = PlayerPrefs.GetInt ("Level", 1);
+				var savedLevel = PlayerPrefs.GetInt ("Level", 1);
 				PlayerPrefs.DeleteAll();
-				PlayerPrefs.SetInt ("Level", templevel);
+				PlayerPrefs.SetInt ("Level", savedLevel);
 				PlayerPrefs.SetInt("LevelEndScore", score);
-				PlayerPrefs.SetInt ("HighScore", thighScore);
+				PlayerPrefs.SetInt ("HighScore", highScore);
 				PlayerPrefs.SetInt ("Target", target);
 				Application.Quit();
 			}
@@ -153,7 +153,7 @@ public class Levels : MonoBehaviour
 			{														//restart whole game
 				PlayerPrefs.DeleteAll();						// remove every info
 				
-				PlayerPrefs.SetInt ("HighScore", thighScore);					
+				PlayerPrefs.SetInt ("HighScore", highScore);					
 				Application.LoadLevel ("Startup");
 			}
 			
@@ -163,13 +163,13 @@ public class Levels : MonoBehaviour
 			    }   
 			if (GUI.Button (new Rect (0, 3*buttonHeight + 130, buttonWidth, buttonHeight), "", quitStyle))
 			{
-				var templevel = PlayerPrefs.GetInt ("Level", 1);
-				var tempScore = PlayerPrefs.GetInt("LevelEndScore", 0);
+				var savedLevel = PlayerPrefs.GetInt ("Level", 1);
+				var savedLevelEndScore = PlayerPrefs.GetInt("LevelEndScore", 0);
 				PlayerPrefs.DeleteAll();
 				
-				PlayerPrefs.SetInt("Level", templevel);
-				PlayerPrefs.SetInt("LevelEndScore", tempScore);
-				PlayerPrefs.SetInt ("HighScore", thighScore);
+				PlayerPrefs.SetInt("Level", savedLevel);
+				PlayerPrefs.SetInt("LevelEndScore", savedLevelEndScore);
+				PlayerPrefs.SetInt ("HighScore", highScore);
 				PlayerPrefs.SetInt ("Target", target);
 				Application.Quit();
 			}

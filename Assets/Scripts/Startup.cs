@@ -30,7 +30,7 @@ public class Startup : MonoBehaviour
 
 	private int levelEndScore;
 
-	private int thighScore;
+	private int highScore;
 
 	private int buttonHeight;
 
@@ -46,7 +46,7 @@ public class Startup : MonoBehaviour
 	public virtual void Start()
 	{
 		Camera.mainCamera.SendMessage("EnableBannerAds");
-		thighScore = PlayerPrefs.GetInt("HighScore", 0);
+		highScore = PlayerPrefs.GetInt("HighScore", 0);
 		buttonHeight = Screen.height / 12;
 		buttonWidth = (int)(buttonHeight * 3.54f);
 		level = PlayerPrefs.GetInt("Level", 1);
@@ -62,7 +62,7 @@ public class Startup : MonoBehaviour
 			PlayerPrefs.DeleteAll();
 			PlayerPrefs.SetInt("Level", level);
 			PlayerPrefs.SetInt("LevelEndScore", levelEndScore);
-			PlayerPrefs.SetInt("HighScore", thighScore);
+			PlayerPrefs.SetInt("HighScore", highScore);
 			PlayerPrefs.SetInt("Target", target);
 			Application.Quit();
 		}
@@ -90,8 +90,8 @@ public class Startup : MonoBehaviour
 				{
 					PlayerPrefs.SetInt("isBonus", 1);
 				}
-				int value = level * (160 + level * incFactor);
-				PlayerPrefs.SetInt("Target", value);
+				int levelTarget = level * (160 + level * incFactor);
+				PlayerPrefs.SetInt("Target", levelTarget);
 				PlayerPrefs.SetInt("Score", levelEndScore);
 				Application.LoadLevel("Main");
 			}
@@ -129,7 +129,7 @@ public class Startup : MonoBehaviour
 			PlayerPrefs.DeleteAll();
 			PlayerPrefs.SetInt("Level", level);
 			PlayerPrefs.SetInt("LevelEndScore", levelEndScore);
-			PlayerPrefs.SetInt("HighScore", thighScore);
+			PlayerPrefs.SetInt("HighScore", highScore);
 			PlayerPrefs.SetInt("Target", target);
 			Application.Quit();
 		}
