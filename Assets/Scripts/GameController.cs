@@ -15,7 +15,7 @@ public class GameController : MonoBehaviour
 
 	public GameObject Player;
 
-	private int[] BootlePattern;
+	private int[] BottlePattern;
 
 	public bool[] BootleHits;
 
@@ -108,13 +108,13 @@ public class GameController : MonoBehaviour
 		Camera.mainCamera.SendMessage("DisableAds");
 		Camera.mainCamera.SendMessage("DisableBannerAds");
 		IncrementScore = 1;
-		BootlePattern = new int[maxBottle];
+		BottlePattern = new int[maxBottle];
 		BootleHits = new bool[maxBottle];
 		for (int i = 0; i < maxBottle; i++)
 		{
-			BootlePattern[i] = UnityEngine.Random.Range(0, Bottels.Length);
+			BottlePattern[i] = UnityEngine.Random.Range(0, Bottels.Length);
 			BootleHits[i] = false;
-			BottlePlane[i].renderer.material.mainTexture = Bottels[BootlePattern[i]];
+			BottlePlane[i].renderer.material.mainTexture = Bottels[BottlePattern[i]];
 			((BottleColider)BottlePlane[i].GetComponent(typeof(BottleColider))).isBroken = false;
 		}
 		UnityEngine.Object.Instantiate(Player, SpwanPoint.position, Quaternion.identity);
@@ -259,16 +259,16 @@ public class GameController : MonoBehaviour
 	public virtual IEnumerator GotHit(int pos)
 	{
 		BootleHits[pos] = true;
-		BottlePlane[pos].renderer.material.mainTexture = BrokenBottels[BootlePattern[pos]];
-		BrokeAnimation.renderer.material = BrokenBottelsAnimation[BootlePattern[pos]];
+		BottlePlane[pos].renderer.material.mainTexture = BrokenBottels[BottlePattern[pos]];
+		BrokeAnimation.renderer.material = BrokenBottelsAnimation[BottlePattern[pos]];
 		HitCount++;
 		UnityEngine.Object.Instantiate(BrokeAnimation, BottlePlane[pos].transform.position, Quaternion.identity);
 		if (isBonus)
 		{
 			yield return new WaitForSeconds(0.5f);
-			BootlePattern[pos] = UnityEngine.Random.Range(0, Bottels.Length);
+			BottlePattern[pos] = UnityEngine.Random.Range(0, Bottels.Length);
 			BootleHits[pos] = false;
-			BottlePlane[pos].renderer.material.mainTexture = Bottels[BootlePattern[pos]];
+			BottlePlane[pos].renderer.material.mainTexture = Bottels[BottlePattern[pos]];
 			((BottleColider)BottlePlane[pos].GetComponent(typeof(BottleColider))).isBroken = false;
 		}
 	}
@@ -339,12 +339,12 @@ public class GameController : MonoBehaviour
 		yield return new WaitForSeconds(1f);
 		for (int i = 0; i < maxBottle; i++)
 		{
-			BootlePattern[i] = UnityEngine.Random.Range(0, Bottels.Length);
+			BottlePattern[i] = UnityEngine.Random.Range(0, Bottels.Length);
 		}
 		for (int i = 0; i < maxBottle; i++)
 		{
 			BootleHits[i] = false;
-			BottlePlane[i].renderer.material.mainTexture = Bottels[BootlePattern[i]];
+			BottlePlane[i].renderer.material.mainTexture = Bottels[BottlePattern[i]];
 			((BottleColider)BottlePlane[i].GetComponent(typeof(BottleColider))).isBroken = false;
 		}
 	}
